@@ -1,0 +1,29 @@
+using System;
+
+namespace SevenZip.Compression.LZ
+{
+    internal interface IInWindowStream
+    {
+        void SetStream(System.IO.Stream inStream);
+        void Init();
+        void ReleaseStream();
+        Byte GetIndexByte(Int32 index);
+        UInt32 GetMatchLen(Int32 index, UInt32 distance, UInt32 limit);
+        UInt32 GetNumAvailableBytes();
+    };
+ 
+    /// <summary>
+    /// Adds match search to the window stream; Create sizes the buffers before SetStream and Init
+    /// are called.
+    /// </summary>
+    internal interface IMatchFinder: IInWindowStream
+    {
+        void Create(UInt32 historySize, UInt32 keepAddBufferBefore, 
+              UInt32 matchMaxLen, UInt32 keepAddBufferAfter);
+        /// <summary>
+        /// Fills distances with match data and returns the number of entries written.
+        /// </summary>
+        UInt32 GetMatches(UInt32[] distances);
+        void Skip(UInt32 num);
+    };
+}
