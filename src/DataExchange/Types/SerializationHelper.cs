@@ -117,8 +117,8 @@ namespace DataExchange.Types
 			}
 			else
 			{
-				// The text is assigned as InnerXml, so it is parsed as markup rather than escaped.
-				nodeValue.InnerXml = strNodeText; 
+				// The text is assigned as InnerText, so markup characters are escaped.
+				nodeValue.InnerText = strNodeText; 
 			}
 		}
 
@@ -156,7 +156,7 @@ namespace DataExchange.Types
 						attrIsNull.Value = bool.TrueString;
 						nodeEntryValue.Attributes.Append(attrIsNull);
 					}
-					else if (de.Value is IList)
+					else if (de.Value is IList && !(de.Value is byte[]))
 					{
 						IList lst = de.Value as IList;
 						WriteToXmlIList(lst, "List", nodeEntryValue);
@@ -405,9 +405,8 @@ namespace DataExchange.Types
 					}
 					else if (strType == typeof(string).ToString())
 					{
-						// InnerXml is used so that the text matches the InnerXml assignment done
-						// by the writer.
-						dataList.Add(nodeData.InnerXml);
+						// InnerText undoes the escaping of the writer's InnerText assignment.
+						dataList.Add(nodeData.InnerText);
 					}
 				}
 			}
@@ -426,25 +425,32 @@ namespace DataExchange.Types
 				string strKey =  nodeKey.InnerText;
 				XmlNode nodeValue = nodeEntry.SelectSingleNode("EntryValue");
 				object value = null;
-				string strType = nodeValue.Attributes[AttrNameType].Value; 
-				// Each nested reader gets the Entry node rather than the EntryValue node.
+				if (nodeValue.Attributes[AttrNameIsNull] != null)
+				{
+					dict.Add(strKey, null);
+					continue;
+				}
+				// Plain values carry their type on EntryValue; a nested value is EntryValue's
+				// child element, which carries its own.
+				XmlNode nodeNested = nodeValue.Attributes[AttrNameType] == null ? nodeValue.FirstChild : nodeValue;
+				string strType = nodeNested.Attributes[AttrNameType].Value; 
 				switch (strType.ToString())
 				{
 					case "System.Data.DataTable":
-						value = ReadFromXmlDataTable(nodeEntry);
+						value = ReadFromXmlDataTable(nodeNested);
 						break;
 					case "System.Data.DataSet":
-						value = ReadFromXmlDataSet(nodeEntry);
+						value = ReadFromXmlDataSet(nodeNested);
 						break;
 					case "System.Collections.IList":
-						value = ReadFromXmlIList(nodeEntry);
+						value = ReadFromXmlIList(nodeNested);
 						break;
 					case "System.Collections.Specialized.StringDictionary":
-						value = ReadFromXmlStringDictionary(nodeEntry);
+						value = ReadFromXmlStringDictionary(nodeNested);
 						break;
 					default:
-						// Scalars go back through Convert.ChangeType from their text form, so only
-						// types that are IConvertible can be read.
+						// Scalars go back from their text form as the writer stored them, so
+						// only those and IConvertible types can be read.
 						value = ReadFromXmlValue(nodeValue, strType);
 						break;
 				}
@@ -460,12 +466,25 @@ namespace DataExchange.Types
 		private static object ReadFromXmlValue(XmlNode nodeEntry, string typeStr)
 		{
 			object value = null;
-			string valueStr = nodeEntry.InnerXml; 
+			string valueStr = nodeEntry.InnerText; 
 			Type type = ResolveTypeName(typeStr);
 
 			//以字符串的形式还原对象。解决二进制无法反序列化问题，也避免反序列化时要用到的类名空间引用问题。
-			value = Convert.ChangeType(valueStr, type);					
+			value = GetValueFromString(valueStr, type);					
 			return value; 
+		}
+
+		/// <summary>
+		/// Reverses WriteToXmlValue: byte[] from its '|' joined form, DateTime from ticks (the
+		/// result has DateTimeKind.Unspecified), other types through Convert.ChangeType.
+		/// </summary>
+		private static object GetValueFromString(string valueStr, Type type)
+		{
+			if (type == typeof(byte[]))
+				return GetByteArrayfromString(valueStr);
+			if (type == typeof(DateTime))
+				return new DateTime(Convert.ToInt64(valueStr));
+			return Convert.ChangeType(valueStr, type);
 		}
 
 		/// <summary>
@@ -533,7 +552,7 @@ namespace DataExchange.Types
 					Type type = ResolveTypeName(nodeEntryValue.Attributes[AttrNameType].Value);
 					if (type != null)
 					{
-						object valueResult = Convert.ChangeType(nodeEntryValue.InnerXml, type);
+						object valueResult = GetValueFromString(nodeEntryValue.InnerText, type);
 						if (valueResult != null)
 						{
 							list.Add(valueResult); 
@@ -621,20 +640,7 @@ namespace DataExchange.Types
 										// IsNull.
 										if (!string.IsNullOrEmpty(nodeRow.ChildNodes[i].InnerText) || table.Columns[i].DataType == typeof(string))
 										{
-											if (table.Columns[i].DataType == typeof(byte[]))
-											{
-												rowNew[i] = GetByteArrayfromString(nodeRow.ChildNodes[i].InnerText);
-											}
-											else if(table.Columns[i].DataType == typeof(DateTime))
-											{
-												// This reverses the tick encoding. The result has
-												// DateTimeKind.Unspecified.
-												rowNew[i] = new DateTime(Convert.ToInt64(nodeRow.ChildNodes[i].InnerText)); 
-											}
-											else
-											{
-												rowNew[i] = Convert.ChangeType(nodeRow.ChildNodes[i].InnerText, table.Columns[i].DataType); 
-											}
+											rowNew[i] = GetValueFromString(nodeRow.ChildNodes[i].InnerText, table.Columns[i].DataType);
 										}
 									}
 								}
@@ -688,16 +694,16 @@ namespace DataExchange.Types
 		#region compress xml string by 7zip
 
 		/// <summary>
-		/// Steps: ASCII bytes, then LZMA compression, then base64. Encoding.ASCII turns any
-		/// character above 127 into '?', so non-ASCII text does not come back the same.
+		/// Steps: UTF-8 bytes, then LZMA compression, then base64. ASCII text gives the same bytes
+		/// as ASCII encoding did.
 		/// </summary>
 		public static string ToCompressStringXml(string str)
 		{
 			string resultString = str;
 
-			// encode by ascii
+			// encode by utf-8
 			MemoryStream stringStream = new MemoryStream();
-			byte[] strBytes = System.Text.Encoding.ASCII.GetBytes(str);
+			byte[] strBytes = System.Text.Encoding.UTF8.GetBytes(str);
 			stringStream.Write(strBytes, 0, strBytes.Length);
 			stringStream.Position = 0;
 
@@ -732,11 +738,11 @@ namespace DataExchange.Types
 			MemoryStream cStringStream = new MemoryStream();
 			SevenZip.LzmaAlone.Decode(stringStream, cStringStream);
 
-			// decode by ascii
+			// decode by utf-8
 			cStringStream.Position = 0; 
 			cstrBytes = new byte[cStringStream.Length]; 
 			cStringStream.Read(cstrBytes, 0, (int)cStringStream.Length); 
-			resultString = System.Text.Encoding.ASCII.GetString(cstrBytes);	
+			resultString = System.Text.Encoding.UTF8.GetString(cstrBytes);	
 			return resultString;
 		}
 
@@ -867,6 +873,13 @@ namespace DataExchange.Types
 					{
 						binaryWriter.Write(true);
 					}
+					else if (de.Value is IList && !(de.Value is byte[]))
+					{
+						// A list is matched by its interface, since a runtime type name is never
+						// an interface's; byte[] stays a plain value.
+						binaryWriter.Write(false);
+						WriteToStreamIList(binaryWriter, de.Value as IList);
+					}
 					else
 					{
 						binaryWriter.Write(false);
@@ -878,9 +891,6 @@ namespace DataExchange.Types
 								break;
 							case "System.Data.DataSet":
 								WriteToStreamDataSet(binaryWriter, de.Value as DataSet); 
-								break;
-							case "System.Collections.IList":
-								WriteToStreamIList(binaryWriter, de.Value as IList);
 								break;
 							case "System.Collections.Specialized.StringDictionary":
 								WriteToStreamStringDictionary(binaryWriter, de.Value as StringDictionary);

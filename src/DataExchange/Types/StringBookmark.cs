@@ -71,7 +71,10 @@ namespace DataExchange.Types
                 set
                 {
                     if (!IsReadOnly)
+                    {
                         collection[index] = value;
+                        array = null;
+                    }
                 }
             }
 
