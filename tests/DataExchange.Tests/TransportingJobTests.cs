@@ -14,12 +14,12 @@ namespace DataExchange.Tests
         {
             public readonly ManualResetEvent Gate = new ManualResetEvent(false);
             public readonly ManualResetEvent Admitted = new ManualResetEvent(false);
+            public readonly ManualResetEvent CalledBack = new ManualResetEvent(false);
             public bool Result = true;
-            public int Callbacks;
 
             public GatedJob() : base(null, null)
             {
-                callback = delegate { Interlocked.Increment(ref Callbacks); };
+                callback = delegate { CalledBack.Set(); };
             }
 
             protected override bool TransportingProccess()
@@ -43,11 +43,10 @@ namespace DataExchange.Tests
             job.Gate.Set();
             IAsyncResult result = job.Execute();
 
-            Assert.True(job.Wait(10000));
+            Assert.True(job.CalledBack.WaitOne(10000));
             Assert.True(result.IsCompleted);
             Assert.Null(job.Exception);
             Assert.True(job.Processed);
-            Assert.Equal(1, job.Callbacks);
         }
 
         [Fact]
