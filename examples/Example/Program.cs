@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
@@ -8,6 +9,8 @@ namespace Example
 {
     /// <summary>
     /// Writes a package in the custom compressed format (2), reads it back and prints its rows.
+    /// Given a registration code, also prints that site's registration info from
+    /// Connection_Default and its transport type.
     /// </summary>
     public static class Program
     {
@@ -31,6 +34,19 @@ namespace Example
             foreach (DataRow row in copy.Data.Tables["Sites"].Rows)
                 Console.WriteLine("{0}: {1}", row["id"], row["Name"]);
             Console.WriteLine("Traffic: {0}", SettingsParser.GetSetting(copy.DataInfo, "Traffic"));
+
+            if (args.Length > 0)
+            {
+                IDictionary<string, string> info = new TransportRegistrator().GetRegistrationInfo(args[0]);
+                if (info == null)
+                {
+                    Console.WriteLine("No site is registered with code {0}.", args[0]);
+                    return;
+                }
+                foreach (KeyValuePair<string, string> pair in info)
+                    Console.WriteLine("{0} = {1}", pair.Key, pair.Value);
+                Console.WriteLine("Transport type: {0}", TransportRegistrator.GetTransportType(info));
+            }
         }
     }
 }
