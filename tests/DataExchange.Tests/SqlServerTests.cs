@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Data;
 using System.Data.SqlClient;
 using System.IO;
@@ -71,6 +72,15 @@ namespace DataExchange.Tests
             Assert.Equal(1, exception.Errors.Count);
             Assert.Equal("Invalid object name 'Missing'.", exception.Errors[0].Message);
             Assert.Equal(16, exception.Errors[0].Class);
+        }
+
+        [Fact]
+        public void UnknownConnectionNameIsAConfigurationError()
+        {
+            IExternalService external = DataExchangeServiceProvider.GlobalDataExchangeService.ExternalService;
+
+            Exception error = Assert.Throws<ConfigurationErrorsException>(() => external.GetSqlConnectionByName("Connection_Unknown"));
+            Assert.Contains("Connection_Unknown", error.Message);
         }
 
         [Theory]

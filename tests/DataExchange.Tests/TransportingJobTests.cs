@@ -1,5 +1,6 @@
 using System;
 using System.Threading;
+using DataExchange.Interfaces;
 using DataExchange.Types;
 using Xunit;
 
@@ -107,6 +108,28 @@ namespace DataExchange.Tests
                     holder.Gate.Set();
                     Assert.True(holder.Wait(10000));
                 }
+            }
+        }
+
+        [Fact]
+        public void AdmissionRenewsForItsHolderAndLapsesWithItsPeriod()
+        {
+            IAdmissionManager manager = DataExchangeServiceProvider.GlobalDataExchangeService.AdmissionManager;
+            object first = new object();
+            object second = new object();
+            TimeSpan period = TimeSpan.FromHours(1);
+            using (TestSettings.Set("DEMaxRuleTestAdmissions", "1"))
+            using (TestSettings.Set("DEProcessAdmissionsTimeout", "1"))
+            {
+                Assert.True(manager.RequestAdmission("RuleTest", first, delegate { return period; }));
+                Assert.True(manager.RequestAdmission("RuleTest", first, delegate { return period; }));
+                Assert.False(manager.RequestAdmission("RuleTest", second, delegate { return period; }));
+
+                period = TimeSpan.Zero;
+                Assert.True(manager.RequestAdmission("RuleTest", second, delegate { return TimeSpan.FromHours(1); }));
+                manager.StopAdmission("RuleTest", second);
+                Assert.True(manager.RequestAdmission("RuleTest", first, delegate { return TimeSpan.FromHours(1); }));
+                manager.StopAdmission("RuleTest", first);
             }
         }
     }
