@@ -38,8 +38,10 @@ namespace DataExchange.Tests
             table.Columns.Add("Name", typeof(string));
             table.Rows.Add(1, "Berlin");
             table.Rows.Add(2, "Paris");
+            table.Rows.Add(4, "Madrid");
             table.AcceptChanges();
             table.Rows[1]["Name"] = "Lyon";
+            table.Rows[2].Delete();
             table.Rows.Add(3, "Rome");
             SettingsParser.SetSetting(package.TaskInfo, "Task", "t1");
             package.Properties["key"] = "value";
@@ -66,8 +68,13 @@ namespace DataExchange.Tests
             DataTable table = copy.Data.Tables["Cities"];
             Assert.Equal(new object[] { 2, "Lyon" }, table.Rows[1].ItemArray);
             Assert.Equal(DataRowState.Modified, table.Rows[1].RowState);
-            Assert.Equal(new object[] { 3, "Rome" }, table.Rows[2].ItemArray);
-            Assert.Equal(DataRowState.Added, table.Rows[2].RowState);
+            // Types 0 and 1 keep the deleted row; types 2 and 3 leave it out.
+            Assert.Equal(serializationType < 2 ? 4 : 3, table.Rows.Count);
+            if (serializationType < 2)
+                Assert.Equal(DataRowState.Deleted, table.Rows[2].RowState);
+            DataRow added = table.Rows[table.Rows.Count - 1];
+            Assert.Equal(new object[] { 3, "Rome" }, added.ItemArray);
+            Assert.Equal(DataRowState.Added, added.RowState);
             if (serializationType >= 2)
             {
                 string traffic = SettingsParser.GetSetting(copy.DataInfo, "Traffic");

@@ -980,8 +980,17 @@ namespace DataExchange.Types
 					binaryWriter.Write(GetTypeID(col.DataType));
 				}
 
-				binaryWriter.Write(table.Rows.Count);
+				// Deleted and detached rows are left out, as in the XML form; the count is of the rows written.
+				List<DataRow> rows = new List<DataRow>();
 				foreach (DataRow row in table.Rows)
+				{
+					if (row.RowState != DataRowState.Deleted && row.RowState != DataRowState.Detached)
+					{
+						rows.Add(row);
+					}
+				}
+				binaryWriter.Write(rows.Count);
+				foreach (DataRow row in rows)
 				{
 					// DataRowState values go up to 16, so they fit in one byte.
 					byte state = (byte)row.RowState;
