@@ -30,6 +30,7 @@ namespace DataExchange.Tests
             object[] data = Assert.IsType<object[]>(copy.Data);
             Assert.Equal("text", data[0]);
             Assert.Equal(7, ((DataTable)data[1]).Rows[0]["id"]);
+            Assert.Null(DataDescriptionTests.RoundTrip(new SerializablePacket(objectId, 0, 1, null, null)).Data);
         }
     }
 }

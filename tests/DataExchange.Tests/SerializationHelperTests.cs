@@ -46,7 +46,8 @@ namespace DataExchange.Tests
             dictionary["table"] = nested;
             dictionary["strings"] = strings;
 
-            return new List<object> { dataSet, table, dictionary, "Привет & <b>" };
+            // The null and the integer are of no handled kind and are left out.
+            return new List<object> { dataSet, null, table, 42, dictionary, "Привет & <b>" };
         }
 
         private static void AssertListRestored(IList<object> restored)
@@ -93,6 +94,25 @@ namespace DataExchange.Tests
 
             Assert.Equal(stream, restored);
             AssertListRestored(SerializationHelper.ReadFromStream(restored));
+        }
+
+        [Fact]
+        public void UnnamedTableAndUnmappedColumnTypesKeepTheirValues()
+        {
+            Guid id = Guid.NewGuid();
+            DataTable table = new DataTable();
+            table.Columns.Add("Id", typeof(Guid));
+            table.Columns.Add("Ratio", typeof(float));
+            table.Rows.Add(id, 0.5f);
+            List<object> list = new List<object> { table };
+            XmlDocument document = new XmlDocument();
+            document.LoadXml(SerializationHelper.WriteToXml(list));
+
+            DataTable fromXml = (DataTable)Assert.Single(SerializationHelper.ReadFromXml(document.DocumentElement));
+            Assert.Equal(new object[] { id, 0.5f }, fromXml.Rows[0].ItemArray);
+            // The binary form has no id for these types and writes them as text.
+            DataTable fromStream = (DataTable)Assert.Single(SerializationHelper.ReadFromStream(SerializationHelper.WriteToStream(list)));
+            Assert.Equal(new object[] { id.ToString(), Convert.ToString(0.5f) }, fromStream.Rows[0].ItemArray);
         }
 
         [Theory]

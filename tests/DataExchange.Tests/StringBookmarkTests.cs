@@ -50,6 +50,7 @@ namespace DataExchange.Tests
             StringBookmark root = Mark(6, 4, "Ann");
             StringBookmark child = Mark(20, 3, "10");
             root.LinkedBookmarks["words"].Add(child);
+            child.LinkedBookmarks["back"].Add(root);
             root.Freeze();
 
             StringBookmark copy = root.Copy();
@@ -61,6 +62,7 @@ namespace DataExchange.Tests
             Assert.NotSame(child, childCopy);
             Assert.False(childCopy.IsFrozen);
             Assert.Equal("SUM", childCopy.MarkedString);
+            Assert.Same(copy, Assert.Single(childCopy.LinkedBookmarks["back"]));
             copy.Properties["value"] = "Bob";
             copy.LinkedBookmarks["words"].Add(Mark(0, 5, "Hi"));
             Assert.Equal("Ann", root.Properties["value"]);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using DataExchange.Types;
 using Xunit;
 
@@ -57,6 +58,12 @@ namespace DataExchange.Tests
 
             Assert.Equal(10, helper.FindNextLiteral(Text, 0, -1, new long[] { 2, 0 }, index => index != 2));
             Assert.Equal(2, helper.FindPrevLiteral(Text, 13, -1, new long[] { 2, 0 }, index => index != 10));
+            // The search after a refused hit keeps to the window that count gives.
+            Assert.Equal(-1, helper.FindNextLiteral(Text, 0, 9, new long[] { 2, 0 }, index => index != 2));
+            Assert.Equal(-1, helper.FindPrevLiteral(Text, 11, 9, new long[] { 2, 0 }, index => index != 10));
+            List<int> asked = new List<int>();
+            Assert.Equal(-1, helper.FindPrevLiteral(Text, 1, -1, new long[] { 2, 0 }, index => { asked.Add(index); return true; }));
+            Assert.Empty(asked);
         }
 
         [Fact]

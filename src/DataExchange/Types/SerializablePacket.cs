@@ -71,7 +71,7 @@ namespace DataExchange.Types
         /// <summary>
         /// Reads Data in the format named by the stream, not the current setting. Streams without
         /// SerializationType are read as type 0. Types 2 and other values come back as an object
-        /// array built from a list.
+        /// array built from a list, or as null when SetData wrote no Data entry.
         /// </summary>
         private object GetData(SerializationInfo info)
         {
@@ -87,7 +87,7 @@ namespace DataExchange.Types
             {
                 data = info.GetValue("Data", typeof (object));
             }
-            else
+            else if (SerializationHelper.ContainsSetting(info, "Data"))
             {
                 bool containsEncMode = SerializationHelper.ContainsSetting(info, "EncryptionMode");
                     // OnByDefault; just foolproofing here, should always be present anyway

@@ -123,8 +123,8 @@ namespace DataExchange.Types
 		}
 
 		/// <summary>
-		/// Writes each entry as an Entry element with an EntryKey and an EntryValue. Keys are cast
-		/// to string, so a dictionary with keys of another type throws InvalidCastException.
+		/// Writes each entry as an Entry element with an EntryKey and an EntryValue. Keys are
+		/// converted to string, so they come back as strings.
 		/// </summary>
 		private static void WriteToXmlIDictionary(IDictionary dict, string nodeName, XmlNode parentNode)
 		{
@@ -145,7 +145,7 @@ namespace DataExchange.Types
 				{
 					XmlNode nodeEntry = xd.CreateNode(XmlNodeType.Element, "Entry", parentNode.NamespaceURI); 						   
 					XmlNode nodeEntryKey = xd.CreateNode(XmlNodeType.Element, "EntryKey", parentNode.NamespaceURI); 
-					nodeEntryKey.InnerText = (string)de.Key;
+					nodeEntryKey.InnerText = Convert.ToString(de.Key);
 					nodeEntry.AppendChild(nodeEntryKey); 
 					XmlNode nodeEntryValue = xd.CreateNode(XmlNodeType.Element,  "EntryValue", parentNode.NamespaceURI);
 					nodeEntry.AppendChild(nodeEntryValue); 
@@ -271,14 +271,14 @@ namespace DataExchange.Types
 		/// Layout: a Columns element holding "name|type;name|type", for example
 		/// "Id|System.Int32;Name|System.String". Then a Rows element where each Row holds C0, C1
 		/// and so on, in column order. The row's state is stored as the integer value of
-		/// DataRowState.
+		/// DataRowState. A table without a name is written as an element named Table.
 		/// </summary>
 		private static void WriteToXmlDataTable(DataTable table, string nodeName, XmlNode parentNode)
 		{
 			if (table != null && parentNode != null)
 			{
 				XmlDocument xd = parentNode.OwnerDocument;
-				XmlNode nodeTable = xd.CreateNode(XmlNodeType.Element,  nodeName, parentNode.NamespaceURI);
+				XmlNode nodeTable = xd.CreateNode(XmlNodeType.Element,  string.IsNullOrEmpty(nodeName) ? "Table" : nodeName, parentNode.NamespaceURI);
 				XmlAttribute attrType = xd.CreateAttribute(AttrNameType);
 				attrType.Value = typeof(DataTable).ToString();
 				nodeTable.Attributes.Append(attrType);
@@ -476,7 +476,8 @@ namespace DataExchange.Types
 
 		/// <summary>
 		/// Reverses WriteToXmlValue: byte[] from its '|' joined form, DateTime from ticks (the
-		/// result has DateTimeKind.Unspecified), other types through Convert.ChangeType.
+		/// result has DateTimeKind.Unspecified), Guid from its text, other types through
+		/// Convert.ChangeType.
 		/// </summary>
 		private static object GetValueFromString(string valueStr, Type type)
 		{
@@ -484,6 +485,8 @@ namespace DataExchange.Types
 				return GetByteArrayfromString(valueStr);
 			if (type == typeof(DateTime))
 				return new DateTime(Convert.ToInt64(valueStr));
+			if (type == typeof(Guid))
+				return new Guid(valueStr);
 			return Convert.ChangeType(valueStr, type);
 		}
 
@@ -811,7 +814,16 @@ namespace DataExchange.Types
 			{
 				MemoryStream memStream = new MemoryStream();
 				BinaryWriter binaryWriter = new BinaryWriter(memStream);
-				binaryWriter.Write(dataList.Count);
+				// Only the four handled kinds are written, so only they are counted.
+				int count = 0;
+				foreach (object obj in dataList)
+				{
+					if (obj is DataSet || obj is DataTable || obj is IDictionary || obj is string)
+					{
+						count++;
+					}
+				}
+				binaryWriter.Write(count);
 				foreach (object obj in dataList)
 				{
 					if (obj is DataSet)
@@ -866,8 +878,8 @@ namespace DataExchange.Types
 				int index = 0;
 				foreach (DictionaryEntry de in dict)
 				{
-					// Any key type is accepted here because the key is converted to string. This
-					// differs from the XML writer.
+					// Any key type is accepted here because the key is converted to string, as in
+					// the XML writer.
 					binaryWriter.Write(Convert.ToString(de.Key));
 					if (de.Value == null)
 					{
@@ -965,7 +977,8 @@ namespace DataExchange.Types
 		/// <summary>
 		/// Writes the DataTable id, the name, the column count, then each column's name and type
 		/// id, then the row count. Each row is a state byte, a null bitmap and then the values of
-		/// the non-null columns only, in column order.
+		/// the non-null columns only, in column order. A column of a type with no id is written as
+		/// a string column holding its values' text.
 		/// </summary>
 		private static void WriteToStreamDataTable(BinaryWriter binaryWriter, DataTable table)
 		{
@@ -977,7 +990,7 @@ namespace DataExchange.Types
 				foreach (DataColumn col in table.Columns)
 				{
 					binaryWriter.Write(col.ColumnName);
-					binaryWriter.Write(GetTypeID(col.DataType));
+					binaryWriter.Write(GetTypeID(GetTypeID(col.DataType) == 0 ? typeof(string) : col.DataType));
 				}
 
 				// Deleted and detached rows are left out, as in the XML form; the count is of the rows written.
@@ -1017,7 +1030,14 @@ namespace DataExchange.Types
 					{
 						if (row[col.ColumnName] != null && row[col.ColumnName] != DBNull.Value)
 						{
-							WriteToStreamValue(binaryWriter, row[col.ColumnName], col.DataType);
+							if (GetTypeID(col.DataType) == 0)
+							{
+								WriteToStreamValue(binaryWriter, Convert.ToString(row[col.ColumnName]), typeof(string));
+							}
+							else
+							{
+								WriteToStreamValue(binaryWriter, row[col.ColumnName], col.DataType);
+							}
 						}
 					}
 				}

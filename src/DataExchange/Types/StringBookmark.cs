@@ -338,7 +338,8 @@ namespace DataExchange.Types
 
             /// <summary>
             /// Each linked bookmark is deep-copied through Copy, so the new links share no bookmark
-            /// objects with the source.
+            /// objects with the source; a bookmark met again through a cyclic link gets the copy
+            /// already being made.
             /// </summary>
             public StringBookmarkLinks Copy(StringBookmark newOwner)
             {
@@ -353,7 +354,7 @@ namespace DataExchange.Types
                         StringBookmarkCollection newCollection = copy[link.Key];
 
                         foreach (StringBookmark bookmark in link.Value)
-                            newCollection.Add(bookmark.Copy());
+                            newCollection.Add(copying != null && copying.ContainsKey(bookmark) ? copying[bookmark] : bookmark.Copy());
                     }
                 }
 
@@ -385,6 +386,9 @@ namespace DataExchange.Types
         private StringBookmarkProperties properties;
         private StringBookmarkLinks linkedBookmarks;
         private bool isFrozen;
+        // Source bookmarks whose copy constructor is running on this thread, with their copies.
+        [ThreadStatic]
+        private static Dictionary<StringBookmark, StringBookmark> copying;
 
         #region Constructors
         /// <summary>
@@ -399,7 +403,17 @@ namespace DataExchange.Types
             // Copy must run after the fields are set, with this as the new owner, so the copy's
             // frozen check passes.
             this.properties = bookmark.properties.Copy(this);
-            this.linkedBookmarks = bookmark.linkedBookmarks.Copy(this);
+            if (copying == null)
+                copying = new Dictionary<StringBookmark, StringBookmark>();
+            copying.Add(bookmark, this);
+            try
+            {
+                this.linkedBookmarks = bookmark.linkedBookmarks.Copy(this);
+            }
+            finally
+            {
+                copying.Remove(bookmark);
+            }
         }
 
         public StringBookmark(string originalString, int index, int length)

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 namespace DataExchange.Types
@@ -44,9 +45,9 @@ namespace DataExchange.Types
 
 				int locIndex = startIndex;
 				// The assignment inside the condition moves locIndex to the next hit; a miss
-				// returns -1, which ends the loop.
+				// returns -1, which ends the loop. A restarted search keeps to the first window.
 				while (locIndex < str.Length && (locIndex < startIndex + count || count < 0) &&
-					(locIndex = this.SearchTextInternal(str, locIndex, count, typeIndex, this.flags[typeIndex][flagIndex],
+					(locIndex = this.SearchTextInternal(str, locIndex, count < 0 ? count : count - (locIndex - startIndex), typeIndex, this.flags[typeIndex][flagIndex],
 					this.literals[typeIndex][flagIndex], false)) >= startIndex)
 				{
 					if (enumerationAllowed == null || enumerationAllowed(locIndex))
@@ -79,8 +80,8 @@ namespace DataExchange.Types
 
 				int locIndex = startIndex;
 				while (locIndex >= 0 && (locIndex >= startIndex - count + 1 || count < 0) &&
-					(locIndex = this.SearchTextInternal(str, locIndex, count, typeIndex, this.flags[typeIndex][flagIndex],
-					this.literals[typeIndex][flagIndex], true)) <= startIndex)
+					(locIndex = this.SearchTextInternal(str, locIndex, count < 0 ? count : count - (startIndex - locIndex), typeIndex, this.flags[typeIndex][flagIndex],
+					this.literals[typeIndex][flagIndex], true)) >= 0 && locIndex <= startIndex)
 				{
 					if (enumerationAllowed == null || enumerationAllowed(locIndex))
 					{
@@ -153,9 +154,9 @@ namespace DataExchange.Types
                 int endOfArea = reverse ? startIndex : (count < 0 ? str.Length - 1 : startIndex + count - 1);
 
                 if (reverse)
-                    index = str.LastIndexOf(ethalon, startIndex, startIndex + 1);
+                    index = str.LastIndexOf(ethalon, startIndex, startIndex + 1, StringComparison.Ordinal);
                 else
-                    index = str.IndexOf(ethalon, startIndex);
+                    index = str.IndexOf(ethalon, startIndex, StringComparison.Ordinal);
 
                 if (index < startOfArea || index > endOfArea)
                     index = -1;
