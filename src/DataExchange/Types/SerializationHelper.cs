@@ -987,10 +987,13 @@ namespace DataExchange.Types
 				binaryWriter.Write(GetTypeID(typeof(DataTable))); 
 				binaryWriter.Write(table.TableName);
 				binaryWriter.Write(table.Columns.Count);
+				// The type each column is written as, by ordinal.
+				Type[] types = new Type[table.Columns.Count];
 				foreach (DataColumn col in table.Columns)
 				{
+					types[col.Ordinal] = GetTypeID(col.DataType) == 0 ? typeof(string) : col.DataType;
 					binaryWriter.Write(col.ColumnName);
-					binaryWriter.Write(GetTypeID(GetTypeID(col.DataType) == 0 ? typeof(string) : col.DataType));
+					binaryWriter.Write(GetTypeID(types[col.Ordinal]));
 				}
 
 				// Deleted and detached rows are left out, as in the XML form; the count is of the rows written.
@@ -1030,14 +1033,8 @@ namespace DataExchange.Types
 					{
 						if (row[col.ColumnName] != null && row[col.ColumnName] != DBNull.Value)
 						{
-							if (GetTypeID(col.DataType) == 0)
-							{
-								WriteToStreamValue(binaryWriter, Convert.ToString(row[col.ColumnName]), typeof(string));
-							}
-							else
-							{
-								WriteToStreamValue(binaryWriter, row[col.ColumnName], col.DataType);
-							}
+							Type type = types[col.Ordinal];
+							WriteToStreamValue(binaryWriter, type == col.DataType ? row[col.ColumnName] : Convert.ToString(row[col.ColumnName]), type);
 						}
 					}
 				}
