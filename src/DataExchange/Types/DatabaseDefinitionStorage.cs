@@ -19,7 +19,7 @@ namespace DataExchange.Types
         private Dictionary<string, Dictionary<string, object>> tablesStructure =
             new Dictionary<string, Dictionary<string, object>>();
         // object - either List<string> or WeakReference
-        private readonly byte dbDefinitionCacheType = SettingsParser.GetAppSetting("DEDatabaseDefinitionCacheType", (byte) 0);
+        private readonly byte dbDefinitionCacheType = SettingsParser.GetAppSetting("DEDatabaseDefinitionCacheType", (byte)DatabaseDefinitionCachingType.WeakRef);
         /// <summary>
         /// Timeout in seconds for the schema queries, default 600.
         /// </summary>

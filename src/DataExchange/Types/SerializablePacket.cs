@@ -34,7 +34,7 @@ namespace DataExchange.Types
             {
                 if (m_serializationType == -100)
                 {
-                    m_serializationType = SettingsParser.GetAppSetting("DEDataSerializationType", 0);
+                    m_serializationType = SettingsParser.GetAppSetting("DEDataSerializationType", (int)SerializationFormat.Xml);
                 }
                 return m_serializationType;
             }
@@ -47,7 +47,7 @@ namespace DataExchange.Types
             {
                 if (m_encryptionMode == -1)
                 {
-                    m_encryptionMode = SettingsParser.GetAppSetting("DECustomDataSerializationEncryptionMode", 0);
+                    m_encryptionMode = SettingsParser.GetAppSetting("DECustomDataSerializationEncryptionMode", (int)EncryptionModeType.Disabled);
                 }
                 return m_encryptionMode;
             }
@@ -83,7 +83,7 @@ namespace DataExchange.Types
             {
                 serializationType = (int) info.GetValue("SerializationType", typeof (int));
             }
-            if (serializationType == 0 || serializationType == 1 || !contains) // standard XML data serialization and binary XML data serialization OR older format
+            if (serializationType == (int)SerializationFormat.Xml || serializationType == (int)SerializationFormat.Binary || !contains) // standard XML data serialization and binary XML data serialization OR older format
             {
                 data = info.GetValue("Data", typeof (object));
             }
@@ -155,7 +155,7 @@ namespace DataExchange.Types
         /// </summary>
         private void SetData(SerializationInfo info)
         {
-            if (SerializationType == 0 || SerializationType == 1)
+            if (SerializationType == (int)SerializationFormat.Xml || SerializationType == (int)SerializationFormat.Binary)
             {
                 if (m_Data != null)
                 {
