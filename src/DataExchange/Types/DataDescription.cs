@@ -271,11 +271,9 @@ namespace DataExchange.Types
                             finalSerializedData, EncryptionHelper.Instance.GetCryptoKey());
 
                     string compressedData = SerializationHelper.FromCompressStringXml(finalSerializedData);
-                    XmlNode xmlNode = null;
                     XmlDocument xmlDoc = new XmlDocument();
                     xmlDoc.LoadXml(compressedData);
-                    xmlNode = xmlDoc.DocumentElement;
-                    List<object> dataObjects = SerializationHelper.ReadFromXml(xmlNode);
+                    List<object> dataObjects = SerializationHelper.ReadFromXml(xmlDoc.DocumentElement);
                     if (dataObjects != null)
                     {
                         m_taskInfo = GetObjectDataSet(dataObjects, "taskInfo");

@@ -107,11 +107,9 @@ namespace DataExchange.Types
                         encodedString = EncryptionHelper.Instance.Decrypt(encodedString, EncryptionHelper.Instance.GetCryptoKey());
                     }
                     string xmlStr = SerializationHelper.FromCompressStringXml(encodedString);
-                    XmlNode xmlNode = null;
                     XmlDocument doc = new XmlDocument();
                     doc.LoadXml(xmlStr);
-                    xmlNode = doc.DocumentElement;
-                    List<object> list = SerializationHelper.ReadFromXml(xmlNode);
+                    List<object> list = SerializationHelper.ReadFromXml(doc.DocumentElement);
                     data = list.ToArray();
                 }
                 else // custom object serialization (without XML)

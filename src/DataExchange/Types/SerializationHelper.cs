@@ -434,7 +434,7 @@ namespace DataExchange.Types
 				// child element, which carries its own.
 				XmlNode nodeNested = nodeValue.Attributes[AttrNameType] == null ? nodeValue.FirstChild : nodeValue;
 				string strType = nodeNested.Attributes[AttrNameType].Value; 
-				switch (strType.ToString())
+				switch (strType)
 				{
 					case "System.Data.DataTable":
 						value = ReadFromXmlDataTable(nodeNested);
@@ -546,8 +546,7 @@ namespace DataExchange.Types
 		/// </summary>
 		private static IList ReadFromXmlIList(XmlNode node)
 		{
-			IList list = null;
-			list = new ArrayList();
+			IList list = new ArrayList();
 			if (node != null)
 			{
 				foreach (XmlNode nodeEntryValue in node.ChildNodes)
@@ -875,7 +874,6 @@ namespace DataExchange.Types
 				binaryWriter.Write(GetTypeID(typeof(IDictionary)));
 				binaryWriter.Write(GetTypeID(dict.GetType()));
 				binaryWriter.Write(dict.Count);
-				int index = 0;
 				foreach (DictionaryEntry de in dict)
 				{
 					// Any key type is accepted here because the key is converted to string, as in
@@ -916,7 +914,6 @@ namespace DataExchange.Types
 								break;
 						}
 					}
-					index++;
 				}
 			}
 		}
@@ -1014,7 +1011,6 @@ namespace DataExchange.Types
 
 					// write null flag
 					byte[] nullFlags = new byte[table.Columns.Count / 8 + (table.Columns.Count % 8 == 0 ? 0 : 1)];
-					List<object> data = new List<object>();
 					for (int i = 0; i < table.Columns.Count; i++)
 					{
 						DataColumn col = table.Columns[i];
@@ -1080,7 +1076,7 @@ namespace DataExchange.Types
 				case "System.Byte[]":
 					byte[] bytes = (byte[])value;
 					binaryWriter.Write(bytes.Length);
-					binaryWriter.Write((byte[])bytes);
+					binaryWriter.Write(bytes);
 					break;
 			}
 		}
@@ -1278,11 +1274,10 @@ namespace DataExchange.Types
 
 		private static IDictionary ReadFromStreamIDictionary(BinaryReader binaryReader)
 		{
-			IDictionary dict = null;
+			IDictionary dict = new Hashtable();
 			// Reads and discards the concrete dictionary type id. The result is always a
 			// Hashtable.
 			byte typeIDDict = binaryReader.ReadByte();
-			dict = new Hashtable();
 			int count = binaryReader.ReadInt32();
 			for (int i = 0; i < count; i++)
 			{
@@ -1319,11 +1314,10 @@ namespace DataExchange.Types
 		}
 		private static IList ReadFromStreamIList(BinaryReader binaryReader)
 		{
-			IList list = null;
+			IList list = new ArrayList();
 			// The concrete list type id is read and not used. The result is always an ArrayList,
 			// and null values are dropped.
 			byte typeIDList = binaryReader.ReadByte();
-			list = new ArrayList();
 			int count = binaryReader.ReadInt32();
 			for (int i = 0; i < count; i++)
 			{
@@ -1348,8 +1342,7 @@ namespace DataExchange.Types
 				{
 					// Consumes the DataTable id that WriteToStreamDataTable writes first.
 					byte typeIDTable = binaryReader.ReadByte(); 
-					DataTable table = null;
-					table = ReadFromStreamDataTable(binaryReader);
+					DataTable table = ReadFromStreamDataTable(binaryReader);
 					if (table != null)
 					{
 						dataSet.Tables.Add(table); 
@@ -1391,7 +1384,7 @@ namespace DataExchange.Types
 					{
 						int n =  j / 8;
 						int m = j % 8;
-						bool bIsNull = ((nullFlags[n] & (1 << m)) > 0 ? true : false);
+						bool bIsNull = (nullFlags[n] & (1 << m)) > 0;
 						if (bIsNull)
 						{
 							row[table.Columns[j]] = DBNull.Value; 

@@ -61,7 +61,7 @@ namespace DataExchange.Types
 
 			System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
 			{
-				return collection.GetEnumerator(); ;
+				return collection.GetEnumerator();
 			}
 
 			public StringBookmark this[int index]
@@ -458,9 +458,7 @@ namespace DataExchange.Types
         /// </summary>
         public virtual StringBookmark Copy()
         {
-            StringBookmark copy = null;
-
-            copy = Activator.CreateInstance(this.GetType(), new object[] { this }) as StringBookmark;
+            StringBookmark copy = Activator.CreateInstance(this.GetType(), new object[] { this }) as StringBookmark;
 
             return copy;
         }
